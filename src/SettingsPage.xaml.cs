@@ -29,7 +29,7 @@ namespace LightCrosshairGameBar
         /// Only the access-list token is stored, which keeps the file readable later. A cancelled
         /// pick keeps the previous image.
         /// </summary>
-        private async void LoadImage_Click(object sender, RoutedEventArgs e){var p=new FileOpenPicker(); p.FileTypeFilter.Add(".png"); var f=await p.PickSingleFileAsync(); if(f!=null){config.ImageToken=StorageApplicationPermissions.FutureAccessList.Add(f); ImageName.Text=f.Name;}}
+        private async void LoadImage_Click(object sender, RoutedEventArgs e){var p=new FileOpenPicker(); p.FileTypeFilter.Add(".png"); var f=await p.PickSingleFileAsync(); if(f!=null){StorageApplicationPermissions.FutureAccessList.Clear(); config.ImageToken=StorageApplicationPermissions.FutureAccessList.Add(f); ImageName.Text=f.Name;}}
         /// <summary>
         /// Unparsable numbers, such as "" or "-", keep the previous value.
         /// </summary>
